@@ -39,7 +39,7 @@ public class LobbyScript : MonoBehaviour
     	// Connecting to "Main Database"
         try
         {
-        	dbClient = new MongoClient("mongodb+srv://<username>:<password>@cluster.example/?retryWrites=true&w=majority");
+        	dbClient = new MongoClient(System.Environment.GetEnvironmentVariable("MONGODB_URI") ?? "mongodb+srv://<username>:<password>@cluster.example/?retryWrites=true&w=majority");
         }
         catch
         {

@@ -27,7 +27,7 @@ public class RegisterScript : MonoBehaviour
     {
         try
         {
-            dbClient = new MongoClient("mongodb+srv://<username>:<password>@cluster.example/?retryWrites=true&w=majority");
+            dbClient = new MongoClient(System.Environment.GetEnvironmentVariable("MONGODB_URI") ?? "mongodb+srv://<username>:<password>@cluster.example/?retryWrites=true&w=majority");
         }
         catch (System.Exception e)
         {
