@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // The engine stand-in is one static state: the tests run one at a time.
@@ -21,6 +23,18 @@ public abstract class GameTest
         Console.SetOut(screen);
         Host.Start();
     }
+
+    protected string Register(string name, string password) =>
+        Do("click RegisterAccount", "type ifUsername " + name, "type ifPassword " + password, "click cmdRegister", "show");
+
+    // Registers and logs in a new player, then enters the world.
+    protected void PlayAsNewPlayer()
+    {
+        Register("ann", "secret");
+        Do("type ifUsername ann", "type ifPassword secret", "click Login", "click PlayWorldScene");
+    }
+
+    protected static GameObject Find(string name) => Engine.SceneObjects.FirstOrDefault(o => o.name == name);
 
     // Runs the commands and returns what they printed.
     protected string Do(params string[] commands)

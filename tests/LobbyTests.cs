@@ -5,9 +5,6 @@ using Xunit;
 
 public class LobbyTests : GameTest
 {
-    string Register(string name, string password) =>
-        Do("click RegisterAccount", "type ifUsername " + name, "type ifPassword " + password, "click cmdRegister", "show");
-
     [Fact]
     public void LobbyStartsAndFindsNoUpdates()
     {
