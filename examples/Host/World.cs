@@ -29,6 +29,7 @@ public static partial class Host
         Solid<BoxCollider>("Ground", null, 6, new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200));
         // A tower higher than the lava rises, wide enough to dodge lava balls on by walking.
         Solid<BoxCollider>("Tower", null, 6, new Vector3(35, 25.5f, 0), new Vector3(30, 51, 20));
+        Solid<BoxCollider>("Flagpole", null, 6, new Vector3(20.5f, 58, 0), new Vector3(1, 14, 1));
         var environment = Obj("Environment", null, 0, 0, 10);
         environment.tag = "Destructible";
         for (int i = 0; i < 6; i++)

@@ -36,7 +36,7 @@ namespace UnityEngine
             foreach (var o in objects.ToList()) Kill(o);
             objects.Clear(); destroys.Clear(); invokes.Clear(); coroutines.Clear(); touching.Clear();
             PlayerPrefs.values.Clear();
-            Time.time = 0; Quitting = false;
+            Time.time = frame = 0; Quitting = false;
             pendingScene = scene;
             Frame();
         }
@@ -55,7 +55,7 @@ namespace UnityEngine
         {
             if (pendingScene != null) Load();
             frame++;
-            Time.time += Time.deltaTime;
+            Time.time = frame * Time.deltaTime;
             var scripts = Scripts();
             foreach (var mb in scripts.Where(Running))
                 if (!mb.started) { mb.started = true; Send(mb, "Start"); }
