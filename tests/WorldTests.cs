@@ -24,6 +24,8 @@ public class WorldTests : GameTest
         Assert.Equal(-1, Camera.main.transform.forward.y, 2);
         Assert.Contains("txtMouseS: 400", Do("key Escape", "set sensitivitySlider 400", "show"));
         Assert.Equal(400, PlayerPrefs.GetFloat("Mouse Sensitivity"));
+        Do("key Escape", "look 1 0");
+        Assert.Equal(-0.139f, Find("Player").transform.forward.z, 2);
     }
 
     [Fact]
