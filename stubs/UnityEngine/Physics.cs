@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Impulse, VelocityChange }
+    public enum ForceMode { Impulse, VelocityChange }
 
     public class Collider : Component
     {
@@ -91,8 +91,7 @@ namespace UnityEngine
         public bool useGravity = true, isKinematic;
         public Vector3 velocity, angularVelocity;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) =>
-            velocity += mode == ForceMode.VelocityChange ? force : mode == ForceMode.Impulse ? force / mass : force * Time.deltaTime / mass;
+        public void AddForce(Vector3 force, ForceMode mode) => velocity += mode == ForceMode.VelocityChange ? force : force / mass;
 
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
         {
