@@ -44,6 +44,7 @@ public class GrapplingGun : MonoBehaviour
             hookPosition = hit.point;
             Invoke("grappleBoolChanger", .25f);
             fakeGrapple = false;
+            CancelInvoke("stopFakeGrapple");
         }else
         {
             hookPosition = CameraModel.transform.position + CameraModel.transform.forward * maxHookDistance;

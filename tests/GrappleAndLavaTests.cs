@@ -38,6 +38,10 @@ public class GrappleAndLavaTests : GameTest
         var y = At("Player").y;
         Do("wait 0.3");
         Assert.True(At("Player").y > y + 1);
+        // A hit soon after a miss pulls all the way.
+        Host.Start();
+        Do("click PlayWorldScene", "look 0 50", "mouse 1", "look 0 -50", "mouse 1", "wait 1.5");
+        Assert.True(At("Player").z > 8.5f);
     }
 
     [Fact]
