@@ -49,7 +49,7 @@ public class GmLavaScript : MonoBehaviour
             dbClient = new MongoClient(System.Environment.GetEnvironmentVariable("MONGODB_URI") ?? "mongodb+srv://<username>:<password>@cluster.example/?retryWrites=true&w=majority");
         }catch (System.Exception e)
         {
-
+            Debug.LogException(e);
         }
 
         originalHeight = LavaPlatform.transform.position;
@@ -178,7 +178,7 @@ public class GmLavaScript : MonoBehaviour
             txtLavaGM.text = "YOU WON: 100%" + "\nResetting (8s)";
 
             //Player Wins Update
-            if (GameObject.Find("PlayerInfo"))
+            if (GameObject.Find("PlayerInfo") && dbClient != null)
             {
                 int UID = GameObject.Find("PlayerInfo").GetComponent<PlayerInfoScript>().getUID();
                 IMongoCollection<BsonDocument> collection = dbClient.GetDatabase("GraploretteCluster").GetCollection<BsonDocument>("Account");

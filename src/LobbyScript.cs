@@ -41,8 +41,9 @@ public class LobbyScript : MonoBehaviour
         {
         	dbClient = new MongoClient(System.Environment.GetEnvironmentVariable("MONGODB_URI") ?? "mongodb+srv://<username>:<password>@cluster.example/?retryWrites=true&w=majority");
         }
-        catch
+        catch (System.Exception e)
         {
+        	Debug.LogException(e);
         }
         
         hss = this.gameObject.GetComponent<HashSaltScript>();

@@ -16,7 +16,7 @@ public class PlayerInfoScript : MonoBehaviour
         }
         catch(System.Exception e)
         {
-
+            Debug.LogException(e);
         }
     }
 

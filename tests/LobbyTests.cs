@@ -11,6 +11,10 @@ public class LobbyTests : GameTest
         var screen = Do("show");
         Assert.Contains("Scene: LobbyScene", screen);
         Assert.Contains("txtUpdateCheck: NO UPDATES AVAILABLE", screen);
+        // A mistyped connection string is reported where the lobby and the lava mode connect.
+        System.Environment.SetEnvironmentVariable("MONGODB_URI", "127.0.0.1:" + Db.Port);
+        Assert.Contains("MongoConfigurationException", Do("click RegisterAccount", "click Back"));
+        Assert.Contains("MongoConfigurationException", Do("click PlayWorldScene", "key Escape", "click StartGamemode"));
     }
 
     [Fact]

@@ -60,6 +60,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
+        public static void LogException(Exception exception) => Console.WriteLine(exception);
     }
 
     // Kept in memory for the run.
