@@ -66,13 +66,13 @@ public class SettingsScript : MonoBehaviour
     private void SetPlayerPrefs()
     {
 		// Refresh rate int
-		QualitySettings.vSyncCount = PlayerPrefs.GetInt("vSyncCount");
-		RefreshRateDropdown.value = PlayerPrefs.GetInt("vSyncCount");
+		QualitySettings.vSyncCount = PlayerPrefs.GetInt("vSyncCount", QualitySettings.vSyncCount);
+		RefreshRateDropdown.value = PlayerPrefs.GetInt("vSyncCount", QualitySettings.vSyncCount);
 		RefreshRateDropdown.RefreshShownValue();
 		
 		// Graphics quality int
-		QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("QualityLevel"));
-		GraphicsDropdown.value = PlayerPrefs.GetInt("QualityLevel");
+		QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("QualityLevel", QualitySettings.GetQualityLevel()));
+		GraphicsDropdown.value = PlayerPrefs.GetInt("QualityLevel", QualitySettings.GetQualityLevel());
 		GraphicsDropdown.RefreshShownValue();
 		
 		// volume slider
@@ -90,7 +90,7 @@ public class SettingsScript : MonoBehaviour
     public void SetResolution(int resolutionIndex)
     {
         Resolution resolution = Screen.resolutions[resolutionIndex];
-        Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen);
+        Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen, resolution.refreshRate);
     }
 
     // This is for the volume mixer on damage and background music

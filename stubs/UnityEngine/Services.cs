@@ -68,7 +68,7 @@ namespace UnityEngine
     {
         internal static Dictionary<string, object> values = new Dictionary<string, object>();
         public static float GetFloat(string key) => values.TryGetValue(key, out var v) ? (float)v : 0;
-        public static int GetInt(string key) => values.TryGetValue(key, out var v) ? (int)v : 0;
+        public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out var v) ? (int)v : defaultValue;
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetInt(string key, int value) => values[key] = value;
         public static void Save() { }
@@ -85,7 +85,7 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static void SetResolution(int w, int h, bool full) => (width, height, fullScreen) = (w, h, full);
+        public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) => (width, height, fullScreen) = (w, h, full);
     }
 
     public static class QualitySettings
