@@ -142,7 +142,6 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        internal Dictionary<string, float> values = new Dictionary<string, float>();
-        public bool SetFloat(string name, float value) { values[name] = value; return true; }
+        public bool SetFloat(string name, float value) => true;
     }
 }
