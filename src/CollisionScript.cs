@@ -20,7 +20,7 @@ public class CollisionScript : MonoBehaviour
     //Add explosion effect
     private void Physify(Vector3 explosionPoint)
     {
-        hitColliders = Physics.OverlapSphere(explosionPoint, blastRadius, (int) explosionLayers);
+        hitColliders = Physics.OverlapSphere(explosionPoint, blastRadius, explosionLayers);
         int PlayerBlockDestruction = 0;
 
         foreach (Collider hit in hitColliders)
