@@ -103,10 +103,10 @@ public class SettingsScript : MonoBehaviour
     }
 
     // VSync wrapper function
-    public void SetRefreshRate(int qualityIndex2)
+    public void SetRefreshRate(int vSyncCount)
     {
-        QualitySettings.vSyncCount = qualityIndex2;
-        PlayerPrefs.SetInt("vSyncCount", qualityIndex2);
+        QualitySettings.vSyncCount = vSyncCount;
+        PlayerPrefs.SetInt("vSyncCount", vSyncCount);
         PlayerPrefs.Save();
     }
     
