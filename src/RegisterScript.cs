@@ -79,7 +79,7 @@ public class RegisterScript : MonoBehaviour
         var Game = database.GetCollection<BsonDocument>("Game");
         var account = database.GetCollection<BsonDocument>("Account");
 
-        BsonDocument selectedUsernames = Game.Find(new BsonDocument()).FirstOrDefault();
+        BsonDocument gameDocument = Game.Find(new BsonDocument()).FirstOrDefault();
         if (account.Find(new BsonDocument { { "Username", ifUsername.text} }).FirstOrDefault() != null)
         {
             txtUsernameTaken.text = "Username Taken";
@@ -88,7 +88,7 @@ public class RegisterScript : MonoBehaviour
         }
 
         //obtain ID (need to increment)
-        int userID = selectedUsernames.GetValue("NextID").ToInt32();
+        int userID = gameDocument.GetValue("NextID").ToInt32();
         string username = ifUsername.text;
         string password = hss.HashSalt(ifPassword.text);
         var insertAccount = new BsonDocument { { "UserID",userID }, { "Username", username }, { "Password", password }, {"Destruction", 0},{"MapClears",0},{"GMLavaWins",0} };
