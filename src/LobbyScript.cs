@@ -111,10 +111,8 @@ public class LobbyScript : MonoBehaviour
 			// Setting up info for player prefab using setLeaderboardPrefab
 			LeaderboardPrefabScript lps = newPlayer.GetComponent<LeaderboardPrefabScript>();
 			string player_name = player.GetValue("Username").ToString();
-			string scoreDescription = description;
 			string score = player.GetValue(scoreType).ToString();
-			int rank = counter;
-			lps.setLeaderboardPrefab(player_name, scoreDescription, score, rank);
+			lps.setLeaderboardPrefab(player_name, description, score, counter);
 			
 			// Setting added prefab as a child of content
 			newPlayer.transform.SetParent(LobbyMemberListContent.transform);
