@@ -103,33 +103,33 @@ public class GmLavaScript : MonoBehaviour
         {
             if (Physics.Raycast(LavaMonsterMouth.transform.position, (Player.transform.position-LavaMonsterMouth.transform.position).normalized, out RaycastHit hit, maxLavaBallDistance, ImpactLayers)) 
             {
-                GameObject temp = Instantiate(LavaBall);
-                temp.transform.SetPositionAndRotation(LavaMonsterMouth.transform.position, LavaMonsterMouth.transform.rotation);
-                lavaBalls.Add(temp);
+                GameObject lavaBall = Instantiate(LavaBall);
+                lavaBall.transform.SetPositionAndRotation(LavaMonsterMouth.transform.position, LavaMonsterMouth.transform.rotation);
+                lavaBalls.Add(lavaBall);
 
-                Rigidbody lavaBallInfo = temp.GetComponent<Rigidbody>();
+                Rigidbody lavaBallInfo = lavaBall.GetComponent<Rigidbody>();
                 lavaBallInfo.useGravity = false;
                 lavaBallInfo.velocity = Vector3.zero;
                 lavaBallInfo.angularVelocity = Vector3.zero;
 
                 lavaBallInfo.AddForce((hit.point - LavaMonsterMouth.transform.position).normalized * lavaBallSpeed * reverseMode, ForceMode.VelocityChange);
-                Destroy(temp, 10f);
+                Destroy(lavaBall, 10f);
             }
             else
             {
                 //shoot maximally past player
                 hit.point = LavaMonsterMouth.transform.position + (Player.transform.position - LavaMonsterMouth.transform.position).normalized * maxLavaBallDistance;
-                GameObject temp = Instantiate(LavaBall);
-                temp.transform.SetPositionAndRotation(LavaMonsterMouth.transform.position, LavaMonsterMouth.transform.rotation);
-                lavaBalls.Add(temp);
+                GameObject lavaBall = Instantiate(LavaBall);
+                lavaBall.transform.SetPositionAndRotation(LavaMonsterMouth.transform.position, LavaMonsterMouth.transform.rotation);
+                lavaBalls.Add(lavaBall);
 
-                Rigidbody lavaBallInfo = temp.GetComponent<Rigidbody>();
+                Rigidbody lavaBallInfo = lavaBall.GetComponent<Rigidbody>();
                 lavaBallInfo.useGravity = false;
                 lavaBallInfo.velocity = Vector3.zero;
                 lavaBallInfo.angularVelocity = Vector3.zero;
 
                 lavaBallInfo.AddForce((hit.point - LavaMonsterMouth.transform.position).normalized * lavaBallSpeed * reverseMode, ForceMode.VelocityChange);
-                Destroy(temp, 10f);
+                Destroy(lavaBall, 10f);
             }
             yield return new WaitForSeconds(4f);
         }
