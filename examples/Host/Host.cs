@@ -29,25 +29,25 @@ public static partial class Host
     // Runs one of the commands in the README; each runs at least one frame.
     public static void Run(string line)
     {
-        var a = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-        if (a.Length == 0) return;
-        float Num(int i, float otherwise = 0) => a.Length > i ? float.Parse(a[i], CultureInfo.InvariantCulture) : otherwise;
+        var words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return;
+        float Num(int i, float otherwise = 0) => words.Length > i ? float.Parse(words[i], CultureInfo.InvariantCulture) : otherwise;
         int frames = 1;
-        if (a[0] == "key" || a[0] == "mouse" || a[0] == "wait") frames = Math.Max(1, (int)Math.Round(Num(a[0] == "wait" ? 1 : 2) / Time.deltaTime));
-        switch (a[0])
+        if (words[0] == "key" || words[0] == "mouse" || words[0] == "wait") frames = Math.Max(1, (int)Math.Round(Num(words[0] == "wait" ? 1 : 2) / Time.deltaTime));
+        switch (words[0])
         {
-            case "type" when Named<TMP_InputField>(a[1]) is TMP_InputField field:
-                field.text = a.Length > 2 ? a[2] : "";
+            case "type" when Named<TMP_InputField>(words[1]) is TMP_InputField field:
+                field.text = words.Length > 2 ? words[2] : "";
                 break;
-            case "click" when Named<Button>(a[1]) is Button button:
+            case "click" when Named<Button>(words[1]) is Button button:
                 button.onClick.Invoke();
                 break;
-            case "set" when a.Length > 2 && Named<Behaviour>(a[1]) is Behaviour control:
+            case "set" when words.Length > 2 && Named<Behaviour>(words[1]) is Behaviour control:
                 if (control is Slider slider) slider.value = Num(2);
                 else if (control is TMP_Dropdown dropdown) dropdown.value = (int)Num(2);
-                else if (control is Toggle toggle) toggle.isOn = bool.Parse(a[2]);
+                else if (control is Toggle toggle) toggle.isOn = bool.Parse(words[2]);
                 break;
-            case "key" when Enum.TryParse<KeyCode>(a[1], out var key):
+            case "key" when Enum.TryParse<KeyCode>(words[1], out var key):
                 Engine.Press(key, frames);
                 break;
             case "mouse":
@@ -67,9 +67,9 @@ public static partial class Host
                         else if (c is TMP_Dropdown d) Console.WriteLine($"{go.name}: {(d.value < d.options.Count ? d.options[d.value].text : d.value)}");
                         else if (c is Toggle g) Console.WriteLine($"{go.name}: {g.isOn}");
                 break;
-            case "where" when Engine.SceneObjects.FirstOrDefault(o => o.name == a[1]) is GameObject found:
+            case "where" when Engine.SceneObjects.FirstOrDefault(o => o.name == words[1]) is GameObject found:
                 var rb = found.GetComponent<Rigidbody>();
-                Console.WriteLine($"{a[1]}: active {found.activeInHierarchy}, position {found.transform.position}" + (rb ? $", velocity {rb.velocity}" : ""));
+                Console.WriteLine($"{words[1]}: active {found.activeInHierarchy}, position {found.transform.position}" + (rb ? $", velocity {rb.velocity}" : ""));
                 break;
             case "quit":
                 Application.Quit();
