@@ -54,8 +54,7 @@ public class GrappleAndLavaTests : GameTest
         Assert.Equal(45, Find("LavaBall(Clone)").GetComponent<Rigidbody>().velocity.magnitude, 1);
         Do("wait 2");
         Assert.True(At("Player").z < -5);
-        var screen = Do("key Escape", "click StartGamemode", "show");
-        Assert.Contains("txtMapPercentage", screen);
+        Assert.Contains("txtMapPercentage", Do("key Escape", "click StartGamemode", "show"));
         var lava = At("LavaPlatform").y;
         Do("wait 2");
         Assert.Equal(lava, At("LavaPlatform").y);
