@@ -69,7 +69,6 @@ namespace UnityEngine
                 if (child.gameObject.activeInHierarchy && child.gameObject.GetComponentInChildren<T>() is T found) return found;
             return default;
         }
-        public bool CompareTag(string t) => tag == t;
 
         public static GameObject Find(string name) => Engine.objects.FirstOrDefault(o => o.name == name && o.InScene && o.activeInHierarchy);
     }

@@ -71,7 +71,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Transform transform;
-        public Collider collider;
     }
 
     public struct ContactPoint
@@ -138,7 +137,7 @@ namespace UnityEngine
                 if (t >= 0 && t <= maxDistance)
                 {
                     maxDistance = t;
-                    hitInfo = new RaycastHit { point = origin + d * t, transform = c.transform, collider = c };
+                    hitInfo = new RaycastHit { point = origin + d * t, transform = c.transform };
                 }
             }
             return hitInfo.transform is not null;
